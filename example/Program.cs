@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public static class Program
 {
     const float frameTime = 0.02f;
-    static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+    static Dictionary<Text, string> shown = new Dictionary<Text, string>();
     static int level;
     static bool quit;
 
@@ -55,6 +55,7 @@ public static class Program
             case "hold":
                 Input.SetKey(Key(words[1]), true);
                 Wait(words[2]);
+                Print();
                 Input.SetKey(Key(words[1]), false);
                 Engine.Frame(frameTime);
                 break;
@@ -118,17 +119,19 @@ public static class Program
         if (Engine.levelsLoaded != level)
         {
             level = Engine.levelsLoaded;
-            shown.Clear();
             Console.WriteLine("[level " + SceneManager.GetActiveScene().name + "]");
         }
+        // A text is printed when it is shown again or has changed since the last command.
+        var now = new Dictionary<Text, string>();
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
-            if ((shown.TryGetValue(text, out string last) ? last : "") != text.text)
+            now[text] = text.text;
+            if (text.text != "" && (!shown.TryGetValue(text, out string last) || last != text.text))
             {
-                shown[text] = text.text;
                 Console.WriteLine(text.name + ": " + text.text.Replace("\n", "\n    "));
             }
         }
+        shown = now;
     }
 
     // Words split at spaces, with "quoted words" kept together.

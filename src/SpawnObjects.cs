@@ -96,8 +96,8 @@ public class SpawnObjects : MonoBehaviour
         planetMenu.SetActive(false);
         starMenu.SetActive(false);
         miscellaneousMenu.SetActive(false);
-        // If the menu closes before the delayed pause fires, the pending pause still runs later
-        // and freezes the game.
+        // A pause still pending from OpenSpawnMenu is cancelled, so closing early can't freeze the game.
+        CancelInvoke("PauseGame");
         Time.timeScale = previousTimeScale;
     }
     public void OpenPlanetsMenu()
