@@ -44,8 +44,9 @@ static class Game
         Engine.Frame();
     }
 
+    // The newest shown one of that name, else the newest of all, hidden ones and prefabs included.
     public static T Named<T>(string name) where T : Component
-        => Resources.FindObjectsOfTypeAll<T>().Last(c => c.name == name);
+        => UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => c.name == name) ?? Resources.FindObjectsOfTypeAll<T>().Last(c => c.name == name);
 
     public static GameObject Object(string name) => Named<Transform>(name).gameObject;
 
