@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -185,9 +184,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
-
-        public static void InitState(int seed) => generator = new System.Random(seed);
+        static readonly System.Random generator = new System.Random();
 
         public static float value => (float)generator.NextDouble();
 
@@ -210,7 +207,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
@@ -218,7 +214,6 @@ namespace UnityEngine
         public static bool operator !=(Color x, Color y) => !(x == y);
         public override bool Equals(object other) => other is Color c && this == c;
         public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode();
-        public override string ToString() => "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
     }
 
     public struct Color32
@@ -236,7 +231,6 @@ namespace UnityEngine
         static byte Byte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
         public static implicit operator Color32(Color c) => new Color32(Byte(c.r), Byte(c.g), Byte(c.b), Byte(c.a));
-        public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
     }
 
     public struct Rect

@@ -77,7 +77,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
         public bool activeSelf { get; private set; } = true;
-        public GameObject gameObject => this;
 
         public GameObject(string name = "GameObject")
         {
@@ -96,12 +95,8 @@ namespace UnityEngine
             {
                 return;
             }
-            bool wasActive = activeInHierarchy;
             activeSelf = value;
-            if (wasActive != activeInHierarchy)
-            {
-                Engine.ActivationChanged(this, value);
-            }
+            Engine.ActivationChanged(this);
         }
 
         public T AddComponent<T>() where T : Component, new()
@@ -289,9 +284,6 @@ namespace UnityEngine
             parentTransform?.children.Remove(this);
             parentTransform = null;
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 forward => rotation * Vector3.forward;
 

@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Return,
         KeypadEnter,
         Escape,
@@ -52,8 +51,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor
@@ -163,11 +161,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -182,9 +176,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
-        public HeaderAttribute(string header) => this.header = header;
+        public HeaderAttribute(string header)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
