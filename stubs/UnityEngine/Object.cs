@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -48,25 +49,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go is T t)
-                {
-                    found.Add(t);
-                }
-                foreach (Component c in go.components)
-                {
-                    if (c is T ct)
-                    {
-                        found.Add(ct);
-                    }
-                }
-            }
-            return found.ToArray();
-        }
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>(Engine.SceneObjects()).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -158,29 +141,9 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
+        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(go => go.name == name);
 
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go.tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(go => go.tag == tag);
     }
 
     public class Component : Object

@@ -86,21 +86,9 @@ namespace UnityEngine
     {
         internal static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
+        // Rigidbodies and enabled colliders of active scene objects.
         static List<T> Live<T>() where T : Component
-        {
-            var list = new List<T>();
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                foreach (Component c in go.components)
-                {
-                    if (c is T t && !(c is Collider col && !col.enabled))
-                    {
-                        list.Add(t);
-                    }
-                }
-            }
-            return list;
-        }
+            => Engine.Find<T>(Engine.SceneObjects()).FindAll(c => !(c is Collider col && !col.enabled));
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {

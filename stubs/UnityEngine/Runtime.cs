@@ -146,19 +146,7 @@ namespace UnityEngine
     public static class Resources
     {
         // Every live object of the type, prefabs and inactive ones included.
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (GameObject go in Engine.objects)
-            {
-                if (go is T t)
-                {
-                    found.Add(t);
-                }
-                found.AddRange(go.components.FindAll(c => c is T).ConvertAll(c => (T)(Object)c));
-            }
-            return found.ToArray();
-        }
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.Find<T>(Engine.objects).ToArray();
     }
 
     public sealed class WaitForSeconds
