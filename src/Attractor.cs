@@ -8,8 +8,8 @@ using UnityEngine;
 public class Attractor : MonoBehaviour
 {
     /// <summary>
-    /// Shared across all attractors and filled in OnEnable; nothing here removes an entry on
-    /// disable, so removal is left to the code that destroys a planet.
+    /// Shared across all attractors; filled in OnEnable and emptied in OnDisable, which also runs
+    /// when a planet is destroyed.
     /// </summary>
     public static List<Attractor> attractors;
 
@@ -37,9 +37,16 @@ public class Attractor : MonoBehaviour
             attractors = new List<Attractor>();
         }
 
-        // A disable followed by enable adds the same attractor twice, which doubles the force it
-        // applies.
         attractors.Add(this);
+    }
+
+    // Remove planets from the array every time they're deactivated or destroyed
+    void OnDisable()
+    {
+        if (attractors != null)
+        {
+            attractors.Remove(this);
+        }
     }
 
 

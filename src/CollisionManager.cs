@@ -77,7 +77,8 @@ public class CollisionManager : MonoBehaviour
                     attractor.Attract(collider.gameObject.GetComponent<Attractor>());
                 }
             }
-            // Removed by hand because Attractor never takes itself out of the shared list.
+            // Removed at once, so nothing is pulled toward it before the Destroy at the end of the
+            // frame.
             Attractor.attractors.Remove(attractor);
         }
         Destroy(gameObject);

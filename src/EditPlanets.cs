@@ -324,11 +324,9 @@ public class EditPlanets : MonoBehaviour
                 return;
             }
 
-            else if (speedText.text != "")
+            // Non-numeric text gives no speed, and the edits below still apply.
+            else if (speedText.text != "" && float.TryParse(speedText.text, out speed))
             {
-                // float.Parse throws on non-numeric text, which skips the rest of this method.
-                speed = float.Parse(speedText.text);
-
                 if (SimulationManager.simulationStarted && SimulationManager.sandboxMode)
                 {
 
@@ -398,9 +396,9 @@ public class EditPlanets : MonoBehaviour
                             diameter = float.Parse(diameterText.text) * simulationManager.diameterMultiplier;
                         }
 
-                        // Cancels the multiplier and turns km into m; 12742 km entered gives
+                        // The entered km turned into m, stars included; 12742 km entered gives
                         // 1.2742e7 m.
-                        float realDiameter = diameter / simulationManager.diameterMultiplier * 1000.0f;
+                        float realDiameter = float.Parse(diameterText.text) * 1000.0f;
 
                         // Calculate and see if planet should turn into a black hole
                         if (realDiameter < 1.334816e-10 * (massValue * Mathf.Pow(10.0f, massPowValue)) / Mathf.Pow(2.9979245e+08f, 2.0f))
@@ -463,14 +461,13 @@ public class EditPlanets : MonoBehaviour
                         }
                         catch (System.Exception)
                         {
-                            // This fallback value is not multiplied by 1000 and is not halved,
-                            // unlike the parsed path.
-                            radius = gameObject.transform.localScale.x * (1 / simulationManager.diameterMultiplier);
+                            // Falls back on the current size, halved and turned into m as well.
+                            radius = gameObject.transform.localScale.x * (1 / simulationManager.diameterMultiplier) / 2.0f * 1000.0f;
                         }
                     }
                     else
                     {
-                        radius = gameObject.transform.localScale.x * (1 / simulationManager.diameterMultiplier);
+                        radius = gameObject.transform.localScale.x * (1 / simulationManager.diameterMultiplier) / 2.0f * 1000.0f;
                     }
 
                     // Surface gravity g = GM/r²; 5.97e24 kg at 6.371e6 m gives about 9.8 m/s².

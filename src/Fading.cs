@@ -56,8 +56,8 @@ public class Fading : MonoBehaviour
         StartCoroutine(FadeSound(-1));
         fadeDir = direction;
 
-        // Returns the speed, not a duration; the caller treats it as seconds to wait.
-        return fadeSpeed;
+        // Returns the seconds a full fade takes, which the caller waits.
+        return 1.0f / fadeSpeed;
     }
 
     // Making the background sounds fade in or out

@@ -192,13 +192,13 @@ public class MoonEarth : MonoBehaviour
                     earth.gameObject.GetComponent<Rigidbody>().isKinematic = true;
 
                     // instantiates the explosion prefab
-                    Instantiate(explosion, moon.transform.position, new Quaternion(moon.transform.rotation.x, moon.transform.rotation.y - 180, moon.transform.rotation.z, 1));
+                    Instantiate(explosion, moon.transform.position, Quaternion.Euler(0, -180, 0) * moon.transform.rotation);
                 }
 
                 // multiple explosions that has a random chance of appearing for 1 out of 19 every frame
                 else if (Random.Range(1, 20) == 1 && simulationOverScreen.activeSelf == false)
                 {
-                    Instantiate(explosion, moon.transform.position, new Quaternion(moon.transform.rotation.x, moon.transform.rotation.y - 180, moon.transform.rotation.z, 1));
+                    Instantiate(explosion, moon.transform.position, Quaternion.Euler(0, -180, 0) * moon.transform.rotation);
                 }
 
                 Objective2Failed = true;

@@ -12,9 +12,9 @@ public class Push : MonoBehaviour
     {
         if (center == null)
         {
-            // GameObject.Find returns null when no "Sun" exists, so GetComponent throws before the
-            // check below is reached.
-            center = GameObject.Find("Sun").GetComponent<Transform>();
+            // GameObject.Find returns null when no "Sun" exists, which leaves center null for the
+            // check below.
+            center = GameObject.Find("Sun")?.GetComponent<Transform>();
             if (center == null)
             {
                 enabled = false;

@@ -12,8 +12,7 @@ public class RandomScale : MonoBehaviour
 
     void Start()
     {
-        // The float Range includes the maximum, so adding 1 widens the range to 1 to 6 with the
-        // default values.
-        gameObject.transform.localScale = new Vector3(Random.Range(minScale, maxScale + 1.0f), Random.Range(minScale, maxScale + 1.0f), Random.Range(minScale, maxScale + 1.0f));
+        // The float Range includes the maximum, so each axis is 1 to 5 with the default values.
+        gameObject.transform.localScale = new Vector3(Random.Range(minScale, maxScale), Random.Range(minScale, maxScale), Random.Range(minScale, maxScale));
     }
 }

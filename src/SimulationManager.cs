@@ -155,10 +155,9 @@ public class SimulationManager : MonoBehaviour
             // Escape is checked first, so holding both keys quits rather than resets.
             resetTime -= Time.deltaTime;
 
-            if (resetTime < 0.0f)
+            // Once the fade has begun, a key still held starts no second scene change.
+            if (resetTime < 0.0f && !Fading.isFading)
             {
-                // Runs every frame while the key stays held after the budget is spent, so the
-                // coroutine can be started more than once.
                 StartCoroutine(ChangeScene("LevelSelect"));
             }
         }
@@ -177,7 +176,7 @@ public class SimulationManager : MonoBehaviour
 
             resetTime -= Time.deltaTime;
 
-            if (resetTime < 0.0f)
+            if (resetTime < 0.0f && !Fading.isFading)
             {
                 StartCoroutine(ChangeScene(SceneManager.GetActiveScene().name));
             }
@@ -321,9 +320,8 @@ public class SimulationManager : MonoBehaviour
         // Change speed back to it's normal value
         Time.timeScale = 1.0f;
 
-        // BeginFade returns fadeSpeed, 0.8, used here as a wait in seconds; at alpha change of 0.8
-        // per second a full fade from 0 takes 1.25 s, so loading can begin before the screen is
-        // fully black.
+        // BeginFade returns the 1.25 s that a full fade takes, so loading begins once the screen is
+        // black.
         float fadeTime = gameObject.GetComponent<Fading>().BeginFade(1);
 
         yield return new WaitForSeconds(fadeTime);

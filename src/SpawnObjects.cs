@@ -69,6 +69,8 @@ public class SpawnObjects : MonoBehaviour
     {
         spawnMenuBorders.SetActive(true);
         spawnMenu.SetActive(true);
+        // Saved now too, so closing before the pause restores the running speed.
+        previousTimeScale = Time.timeScale;
 
         //get animation length
         RuntimeAnimatorController animatorController = spawnMenuBorders.GetComponent<Animator>().runtimeAnimatorController;

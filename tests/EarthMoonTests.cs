@@ -99,7 +99,7 @@ public class EarthMoonTests
         Game.Frames(seconds);
         Assert.True(Game.Object(warning).activeSelf);
         Input.SetKey(key, false);
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal(seconds > 1.5f, Engine.levelsLoaded > loads);
         Assert.Equal(seconds > 1.5f ? scene : "EarthMoon", SceneManager.GetActiveScene().name);
         if (seconds < 1.5f)
@@ -130,7 +130,7 @@ public class EarthMoonTests
         Assert.Equal(Color.white, Game.Named<Image>("Objective 3 Star").color);
         Assert.Equal(3, PlayerPrefs.GetInt("EarthMoon"));
         Game.Click("Main Menu");
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
     }
 
@@ -170,7 +170,7 @@ public class EarthMoonTests
         Assert.Equal(0, PlayerPrefs.GetInt("EarthMoon"));
         int loads = Engine.levelsLoaded;
         Game.Click("Restart");
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal(loads + 1, Engine.levelsLoaded);
         Assert.Equal("EarthMoon", SceneManager.GetActiveScene().name);
     }

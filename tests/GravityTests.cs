@@ -16,5 +16,11 @@ public class GravityTests
         Assert.True(earthMoved > 0f);
         Assert.True(moonMoved > 0f);
         Assert.True(moonMoved > 50f * earthMoved);
+
+        // Switched off and on again, a body is still listed once.
+        Attractor attractor = Game.Object("Moon").GetComponent<Attractor>();
+        attractor.enabled = false;
+        attractor.enabled = true;
+        Assert.Single(Attractor.attractors, a => a == attractor);
     }
 }

@@ -14,7 +14,7 @@ public class MenuTests
         Game.Load("MainMenu");
         Game.Press(KeyCode.Return);
         Assert.Equal("MainMenu", Scene);
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("LevelSelect", Scene);
     }
 
@@ -74,7 +74,7 @@ public class MenuTests
         Assert.Equal(play, Game.Text("Play Text"));
         Assert.Equal(sandbox, SimulationManager.sandboxMode);
         Game.Click("Play");
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal(scene, Scene);
     }
 
@@ -83,13 +83,13 @@ public class MenuTests
     {
         Game.Load("LevelSelect");
         Game.Press(KeyCode.Return);
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("LevelSelect", Scene);
         Assert.False(Game.Named<Button>("Play").interactable);
         Game.Click("Earth and Moon");
         Assert.True(Game.Named<Button>("Play").interactable);
         Game.Press(KeyCode.Return);
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("EarthMoon", Scene);
     }
 

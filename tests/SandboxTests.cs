@@ -40,11 +40,13 @@ public class SandboxTests
         Assert.False(Game.Object("Spawn Menu Borders").activeSelf);
         Assert.Equal(1f, Time.timeScale);
 
-        // Closed before its pause is due, the menu leaves the game running.
+        // Closed before its pause is due, the menu leaves the game running at its speed.
+        Game.Press(KeyCode.Return);
+        Game.Press(KeyCode.Q);
         Game.Press(KeyCode.T);
         Game.Click("Close Spawn Menu");
         Game.Frames(1f);
-        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(2f, Time.timeScale);
     }
 
     [Theory]
@@ -116,6 +118,7 @@ public class SandboxTests
     [InlineData("Star", "1.989", "30", "1392700", 7.956e7f, 464.23334f, "Surface gravity: 273")]
     [InlineData("Earth", "", "24", "12742", 0f, 12.742f, "Surface gravity: 0 m / s2")]
     [InlineData("Earth", "5.97", "24", "", 238.8f, 12.742f, "")]
+    [InlineData("Earth", "5.97", "24", "big", 238.8f, 12.742f, "Surface gravity: 9.8")]
     public void EditButtonSetsMassSizeAndShowsGravity(string name, string mass, string power, string diameter, float rbMass, float scale, string gravity)
     {
         Game.Load("EmptyUniverse", true);

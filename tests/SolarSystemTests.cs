@@ -57,7 +57,7 @@ public class SolarSystemTests
         Assert.Equal("Completed", Game.Text("Result State"));
         Assert.Equal(expected, PlayerPrefs.GetInt("SolarSystem"));
         Game.Click("Main Menu");
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
     }
 
@@ -74,7 +74,7 @@ public class SolarSystemTests
         Assert.Equal("Failed", Game.Text("Result State"));
         Assert.Equal(0, PlayerPrefs.GetInt("SolarSystem"));
         Game.Click("Restart");
-        Game.Frames(1f);
+        Game.Frames(1.3f);
         Assert.Equal("SolarSystem", SceneManager.GetActiveScene().name);
     }
 
@@ -90,8 +90,8 @@ public class SolarSystemTests
         Place(body, other, offset);
         Game.Frames(0.1f);
         Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == body);
-        // Only bodies not named "Asteroid" are taken out of the attractors.
-        Assert.Equal(body != "Asteroid", !Attractor.attractors.Contains(attractor));
+        // A destroyed body leaves the attractors, asteroids too.
+        Assert.DoesNotContain(attractor, Attractor.attractors);
         Assert.Equal(text, Game.Text(objective));
         Assert.Equal(body == "Earth", Game.Text("Objective 1 State").StartsWith("Failed"));
         Transform explosion = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Explosion(Clone)");
@@ -118,6 +118,7 @@ public class SolarSystemTests
     public void AsteroidBeltFillsItsBandAndTurns()
     {
         Game.Load("SolarSystem");
+        Engine.Frame();
         Transform[] asteroids = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Belt Asteroid(Clone)").ToArray();
         Assert.Equal(100, asteroids.Length);
         Vector3 sun = Body("Sun").transform.position;
@@ -126,9 +127,10 @@ public class SolarSystemTests
             Vector3 offset = a.position - sun;
             Assert.InRange(new Vector3(offset.x, 0f, offset.z).magnitude, 3300f, 4750f);
             Assert.InRange(offset.y, -165f, 165f);
-            Assert.InRange(a.localScale.x, 1f, 6f);
-            Assert.InRange(a.localScale.z, 1f, 6f);
+            Assert.InRange(a.localScale.x, 1f, 5f);
+            Assert.InRange(a.localScale.z, 1f, 5f);
         }
+        Assert.True(asteroids.Select(a => a.localScale.x).Distinct().Count() > 50);
         Vector3 before = asteroids[0].position;
         Game.Frames(2f);
         Assert.InRange(Vector3.Distance(before, asteroids[0].position), 1f, 200f);
