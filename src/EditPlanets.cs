@@ -387,8 +387,8 @@ public class EditPlanets : MonoBehaviour
 
                         if (gameObject.CompareTag("star"))
                         {
-                            // Stars are stored at a third of their entered size; line 889
-                            // multiplies by 3 to display the entered value again.
+                            // Stars are stored at a third of their entered size; refilling an
+                            // empty field below multiplies by 3 to display the entered value again.
                             diameter = float.Parse(diameterText.text) * simulationManager.diameterMultiplier / 3.0f;
                         }
                         else
