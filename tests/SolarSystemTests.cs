@@ -134,7 +134,7 @@ public class SolarSystemTests
         Vector3 before = asteroids[0].position;
         Game.Frames(2f);
         Assert.InRange(Vector3.Distance(before, asteroids[0].position), 1f, 200f);
-        Assert.Equal((before - sun).magnitude, (asteroids[0].position - sun).magnitude, 1);
+        Assert.Equal((before - sun).magnitude, (asteroids[0].position - sun).magnitude, 0.05f);
     }
 
     [Fact]
